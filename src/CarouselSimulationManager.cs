@@ -8,6 +8,7 @@ public class CarouselSimulationManager : SimulationManager
 {
     public GameObject Selector;
     public AlertComponent ConfirmPopup;
+    public CarouselHUDManager carouselHUD;
 
     private int selectedIndex;
     private const int NoSelectedIndex = -1;
@@ -26,21 +27,55 @@ public class CarouselSimulationManager : SimulationManager
     {
         Debug.Log("###CarouselSimulationMgr");
         base.BeginSimulation(simulation);
+
+        if (carouselHUD)
+        {
+            carouselHUD.simulation = simulation;
+            carouselHUD.OnAnimation = animation => Instanciator.currentGameObject.GetComponent<Animator>().SetTrigger(animation.transitionName);
+        }
+
         SetSelectionMode();
     }
 
     public void BackButtonClicked()
     {
+        confirmLeaving(SetSelectionMode);
+    }
+
+    public void PreviousButtonClicked()
+    {
+        ChangeModel(simulation.models.IndexOf(simulation.Previous(currentModel)));
+    }
+
+    public void NextButtonClicked()
+    {
+        ChangeModel(simulation.models.IndexOf(simulation.Next(currentModel)));
+    }
+
+    /// <summary>
+    /// Moving to another model drops the quiz's answers, as going back to the ring does.
+    /// </summary>
+    public void ChangeModel(int index)
+    {
+        if (index == selectedIndex)
+            return;
+
+        confirmLeaving(delegate
+        {
+            quizManager.Stop();
+            SelectAt(index);
+        });
+    }
+
+    private void confirmLeaving(AlertComponent.OnConfirm leave)
+    {
         if (quizManager.HasAnswers)
         {
-            ConfirmPopup.Open("Attention en quittant, vous allez perdre vos résultats", delegate
-            {
-                SetSelectionMode();
-            });
+            ConfirmPopup.Open("Attention en quittant, vous allez perdre vos résultats", leave);
         }
         else
         {
-            SetSelectionMode();
+            leave();
         }
     }
 
@@ -119,6 +154,9 @@ public class CarouselSimulationManager : SimulationManager
         GameObject go = Instanciator.placeModel(model);
 
         simulationHUD.SelectModel(model);
+
+        if (carouselHUD)
+            carouselHUD.selectModel(model);
 
         // Configure quiz
         if (model.quiz != null)

@@ -176,6 +176,17 @@ public class HUDManager : MonoBehaviour {
 
     }
 
+    /// <summary>
+    /// A finished quiz is kept as viewed results are: quiz disabled and results enabled until scan
+    /// or selection mode is entered.
+    /// </summary>
+    public void SetQuizFinished()
+    {
+        exploringResults = true;
+        QuizButton.enabled = false;
+        ResultsButton.enabled = true;
+    }
+
     public void ShowPOI(ModelPOI poi)
     {
         PoiDisplay.Show(poi);

@@ -21,9 +21,10 @@ public class ModelInstanciator : MonoBehaviour
             return null;
         }
 
-        // The previous model is removed first, so only one model is placed at a time; the new one
-        // is created without waiting for the fade.
-        RemoveObject();
+        // The previous model is destroyed at once, so only one model is placed at a time: fading it
+        // out would be stopped by the new model's fade-in on the same animator, before its end.
+        if (currentGameObject != null)
+            Destroy(currentGameObject);
         currentGameObject = instanciate(model);
         return currentGameObject;
     }

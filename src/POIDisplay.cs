@@ -238,7 +238,7 @@ public class POIDisplay : MonoBehaviour
         Debug.Log("TOTAL WIDTH = " + Content.rect.width + "  -  IMG WIDTH = " + image.rect.size.x +  " - OFFSET = " + offset);
         imageComp.rectTransform.sizeDelta = new Vector2(width, width / aspect);
         imageComp.rectTransform.offsetMin = new Vector2(offset, imageComp.rectTransform.offsetMin.y);
-        imageComp.rectTransform.offsetMax = new Vector2(offset, imageComp.rectTransform.offsetMax.y);
+        imageComp.rectTransform.offsetMax = new Vector2(-offset, imageComp.rectTransform.offsetMax.y);
 
         lastTransform = imageComp.rectTransform;
 

@@ -50,6 +50,16 @@ public class QuizManager : MonoBehaviour
     {
         this.quiz = quiz;
 
+        // The POI list and the animator are looked up first, so exploring tracks this model's POIs.
+        poiList = POIList.POIListInGameObject(obj);
+        if (poiList == null)
+        {
+            Debug.LogError("A POI List must be associated to a quiz object model.");
+            return;
+        }
+
+        objectAnimator = obj.GetComponent<Animator>();
+
         if (AutoStartExplore)
         {
             SetExplore();
@@ -63,17 +73,6 @@ public class QuizManager : MonoBehaviour
 
 
         HUD.ResultsButton.enabled = false;
-
-        // The object animator is only fetched when a POI list exists, so a model without one
-        // leaves objectAnimator unset and the animation triggers are skipped.
-        poiList = POIList.POIListInGameObject(obj);
-        if (poiList == null)
-        {
-            Debug.LogError("A POI List must be associated to a quiz object model.");
-            return;
-        }
-
-        objectAnimator = obj.GetComponent<Animator>();
     }
 
     public void SetExplore()
@@ -396,8 +395,7 @@ public class QuizManager : MonoBehaviour
 
     private void finish()
     {
-        HUD.QuizButton.enabled = false;
-        HUD.ResultsButton.enabled = true;
+        HUD.SetQuizFinished();
 
         POITracker.StopTrackingPOI();
 

@@ -350,10 +350,12 @@ namespace UnityEngine
         }
     }
 
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
     [Serializable]
     public class AnimationCurve
     {
-        private Keyframe[] m_Keys;
+        [SerializeField] private Keyframe[] m_Keys;
 
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
         public AnimationCurve() { m_Keys = new Keyframe[0]; }
@@ -365,28 +367,15 @@ namespace UnityEngine
             set { m_Keys = value == null ? new Keyframe[0] : value.OrderBy(k => k.time).ToArray(); }
         }
 
-        public int length { get { return m_Keys.Length; } }
-
-        // Returns the new key's index, or -1 if a key already exists at that time (as Unity does).
-        // The new key gets the slope between its neighbours as tangents (0 at either end).
-        public int AddKey(float time, float value)
-        {
-            int i = 0;
-            while (i < m_Keys.Length && m_Keys[i].time < time) i++;
-            if (i < m_Keys.Length && m_Keys[i].time == time) return -1;
-            float tangent = 0f;
-            if (i > 0 && i < m_Keys.Length)
-                tangent = (m_Keys[i].value - m_Keys[i - 1].value) / (m_Keys[i].time - m_Keys[i - 1].time);
-            var list = m_Keys.ToList();
-            list.Insert(i, new Keyframe(time, value, tangent, tangent));
-            m_Keys = list.ToArray();
-            return i;
-        }
+        /// <summary>Loop repeats the keys after the last one; otherwise the last value holds.</summary>
+        public WrapMode postWrapMode;
 
         public float Evaluate(float time)
         {
             int n = m_Keys.Length;
             if (n == 0) return 0f;
+            if (n > 1 && postWrapMode == WrapMode.Loop && time > m_Keys[n - 1].time)
+                time = m_Keys[0].time + (time - m_Keys[0].time) % (m_Keys[n - 1].time - m_Keys[0].time);
             if (n == 1 || time <= m_Keys[0].time) return m_Keys[0].value;
             if (time >= m_Keys[n - 1].time) return m_Keys[n - 1].value;
             int i = 1;
@@ -413,11 +402,6 @@ namespace UnityEngine
         {
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
         }
     }
 

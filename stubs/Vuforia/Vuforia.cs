@@ -1,6 +1,7 @@
 // Stand-in for the Vuforia AR SDK: its initialisation callback, the positional device tracker,
 // image targets reporting their tracking status to registered handlers, and the anchor input event.
-// VuforiaBehaviour, on the AR camera, is what initialises it on the first frame.
+// VuforiaBehaviour, on the AR camera, is what initialises it on the first frame; PlaneFinderBehaviour
+// answers a hit test by anchoring its stage on the ground under the screen point.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -108,5 +109,18 @@ namespace Vuforia
     public class AnchorInputListenerBehaviour : MonoBehaviour
     {
         [Serializable] public class InputReceivedEvent : UnityEvent<Vector2> { }
+    }
+
+    public class PlaneFinderBehaviour : MonoBehaviour
+    {
+        public GameObject AnchorStage;
+
+        /// <summary>The ground is the plane y = 0; a point above the horizon finds nothing.</summary>
+        public void PerformHitTest(Vector2 screenPosition)
+        {
+            Ray ray = Camera.main.ScreenPointToRay(screenPosition);
+            if (ray.direction.y >= 0) return;
+            AnchorStage.transform.position = ray.GetPoint(-ray.origin.y / ray.direction.y);
+        }
     }
 }
