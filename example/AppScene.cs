@@ -366,7 +366,9 @@ public class AppScene
 
     POIVideoController VideoPlayer(Transform parent)
     {
-        var videoObject = Rect("Video", parent, new Vector2(0.5f, 0.5f), Vector2.zero, Vector2.zero).gameObject;
+        var videoRect = Rect("Video", parent, Vector2.zero, Vector2.zero, Vector2.zero);
+        videoRect.anchorMax = Vector2.one;
+        var videoObject = videoRect.gameObject;
         var controller = videoObject.AddComponent<POIVideoController>();
         controller.videoPlayer = videoObject.AddComponent<VideoPlayer>();
         controller.audioSource = videoObject.AddComponent<AudioSource>();

@@ -133,6 +133,7 @@ namespace UnityEngine.Video
             time += Time.deltaTime;
             if (time < clip.length) return;
             isPlaying = false;
+            time = 0;
             if (audioOutputMode == VideoAudioOutputMode.AudioSource)
                 foreach (var track in enabledTracks)
                     if (audioTargets.TryGetValue(track, out var audio) && audio) audio.Stop();
