@@ -348,6 +348,53 @@ public class FlowTest : EngineTest
         Assert.That(hud.SelectedModelTitle.text, Is.EqualTo("TÉLESCOPE"));
     }
 
+    [Test]
+    public void LauncherAndManagerLogTheirErrors()
+    {
+        ExpectError("No simulation is attached");
+        new GameObject("Sans simulation").AddComponent<SimulationLauncher>();
+        ExpectError("MUST be attached on the same object as an ImageTargetBehaviour");
+        var launcher = new GameObject("Sans cible").AddComponent<SimulationLauncher>();
+        launcher.Simulation = ScriptableObject.CreateInstance<Simulation>();
+        Host.Frame();
+
+        var scene = Load(AppScene.ImageTargetScene);
+        scene.simulation.models.Clear();
+        ExpectError("No model in the simulation Observatoire spatial");
+        Click(scene.startButton);
+        Assert.That(scene.manager.IsSimulating && scene.instanciator.currentGameObject == null);
+    }
+
+    [Test]
+    public void ARingTapThatMovesOrLastsTooLongSelectsNothing()
+    {
+        var scene = Load(AppScene.GroundPlaneScene);
+        scene.imageTarget.SetStatus(TrackableBehaviour.Status.TRACKED);
+        Host.Run(1);
+        var point = ScreenPoint(RingModels(scene)[0]);
+        Host.SetTouches(Touch(point, TouchPhase.Began));
+        Host.Frame();
+        Host.SetTouches(Touch(point + new Vector2(25, 0), TouchPhase.Ended));
+        Host.Frame();
+        Host.SetTouches(Touch(point, TouchPhase.Began));
+        Host.Run(1.1f);
+        Host.SetTouches(Touch(point, TouchPhase.Ended));
+        Host.Run(1);
+        Assert.That(scene.instanciator.currentGameObject == null);
+    }
+
+    [Test]
+    public void SceneSwitchDoesNothingInAnotherScene()
+    {
+        CreditsController credits = null;
+        Host.RegisterScene("Autre", () => credits = new GameObject("Credits").AddComponent<CreditsController>());
+        SceneManager.LoadScene("Autre");
+        Host.Frame();
+        credits.ChangeScene();
+        Host.Run(1);
+        Assert.That(credits != null && SceneManager.GetActiveScene().name == "Autre");
+    }
+
     static string[] Dots(CarouselHUDManager hud)
     {
         return hud.Pager.GetComponentsInChildren<Image>().Select(i => i.sprite.name).ToArray();
