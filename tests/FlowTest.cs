@@ -131,10 +131,7 @@ public class FlowTest : EngineTest
     public void BackAsksFirstWhenAnswersExist()
     {
         var scene = PickModel(0);
-        Click(scene.hud.ExploreButton);
-        Host.Run(0.5f);
-        Click(scene.hud.QuizButton);
-        Host.Run(0.5f);
+        StartQuiz(scene);
         Pick(scene, 0, 1);
         Host.Run(1.5f);
         Click(scene.backButton);
@@ -155,10 +152,7 @@ public class FlowTest : EngineTest
     {
         var scene = PickModel(0);
         scene.quizManager.maxTries = 3;
-        Click(scene.hud.ExploreButton);
-        Host.Run(0.5f);
-        Click(scene.hud.QuizButton);
-        Host.Run(0.5f);
+        StartQuiz(scene);
         Assert.That(scene.hud.QuestionView.QuestionLabel.text, Is.EqualTo("Question 1/2 : Où la lumière est-elle collectée en premier ?"));
         foreach (var expected in new[] { "ESSAYEZ ENCORE", "DERNIER ESSAI", "MAUVAISE RÉPONSE" })
         {
@@ -182,10 +176,7 @@ public class FlowTest : EngineTest
     public void ResultsShowEachVerdictAndMarkers()
     {
         var scene = PickModel(0);
-        Click(scene.hud.ExploreButton);
-        Host.Run(0.5f);
-        Click(scene.hud.QuizButton);
-        Host.Run(0.5f);
+        StartQuiz(scene);
         Pick(scene, 0, 0);
         Host.Run(1.5f);
         Pick(scene, 1, 2);
@@ -336,10 +327,7 @@ public class FlowTest : EngineTest
 
         Click(hud.PreviousButton);
         Host.Run(1);
-        Click(scene.hud.ExploreButton);
-        Host.Run(0.5f);
-        Click(scene.hud.QuizButton);
-        Host.Run(0.5f);
+        StartQuiz(scene);
         Pick(scene, 0, 0);
         Click(hud.PreviousButton);
         Assert.That(scene.alert.gameObject.activeSelf, Is.True);
@@ -403,6 +391,15 @@ public class FlowTest : EngineTest
     static Question Question(AppScene scene, int index)
     {
         return scene.simulation.models.First(m => scene.instanciator.currentGameObject.name.StartsWith(m.title)).quiz.questions[index];
+    }
+
+    /// <summary>Explore, then the quiz's first question shown.</summary>
+    static void StartQuiz(AppScene scene)
+    {
+        Click(scene.hud.ExploreButton);
+        Host.Run(0.5f);
+        Click(scene.hud.QuizButton);
+        Host.Run(0.5f);
     }
 
     /// <summary>Taps the POIs of these answers of the placed model's question, then Validate for a multiple choice.</summary>
