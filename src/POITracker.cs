@@ -77,7 +77,8 @@ public class POITracker : MonoBehaviour
                     });
             }
 
-            Text text = poiButton.GetComponentInChildren<Text>();
+            // The button is still inactive here, so inactive children are searched too.
+            Text text = poiButton.GetComponentInChildren<Text>(true);
             if (text)
             {
                 text.text = associators[i].Label;

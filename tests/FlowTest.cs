@@ -46,7 +46,7 @@ public class FlowTest : EngineTest
         Click(scene.hud.ExploreButton);
         Host.Frame();
         var buttons = scene.poiTracker.GetComponentsInChildren<Button>();
-        Assert.That(buttons, Has.Length.EqualTo(4));
+        Assert.That(buttons.Select(b => b.GetComponentInChildren<Text>().text), Is.EqualTo(new[] { "1", "2", "3", "4" }));
         var point = scene.instanciator.currentGameObject.GetComponent<POIList>().POIs[1].GameObject;
         Assert.That((Vector2)buttons[1].transform.localPosition, Is.EqualTo(ScreenPoint(point)));
 
