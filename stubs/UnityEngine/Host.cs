@@ -246,7 +246,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
 
         public static Touch GetTouch(int index) { return touches[index]; }
-        public static bool GetMouseButton(int button) { return button == 0 && mousePressed; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mousePressed && !mouseWasPressed; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !mousePressed && mouseWasPressed; }
 

@@ -10,7 +10,6 @@ namespace UnityEngine
         readonly Dictionary<string, bool> parameters = new Dictionary<string, bool>();
 
         public void SetTrigger(string name) { parameters[name] = true; }
-        public void ResetTrigger(string name) { parameters[name] = false; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && v; }
     }

@@ -92,7 +92,6 @@ namespace Vuforia
         public Status CurrentStatus { get; private set; }
 
         public void RegisterTrackableEventHandler(ITrackableEventHandler handler) { handlers.Add(handler); }
-        public bool UnregisterTrackableEventHandler(ITrackableEventHandler handler) { return handlers.Remove(handler); }
 
         /// <summary>The camera's report: a change of status calls each registered handler.</summary>
         public void SetStatus(Status status)
