@@ -195,7 +195,8 @@ public class AppScene
             carouselHUD.RestartButton = restartButton;
     }
 
-    static Sprite Blank(string name, int width, int height)
+    /// <summary>Blank placeholder art of that size.</summary>
+    public static Sprite Blank(string name, int width, int height)
     {
         var sprite = Sprite.Create(new Texture2D(width, height), new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
         sprite.name = name;

@@ -186,8 +186,8 @@ public class ComponentTest : EngineTest
     [Test]
     public void SelectingAButtonDeselectsTheOthersOfItsGroup()
     {
-        var on = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-        var off = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+        var on = AppScene.Blank("on", 1, 1);
+        var off = AppScene.Blank("off", 1, 1);
         var group = new ButtonSelector[3];
         for (int i = 0; i < group.Length; i++)
         {

@@ -76,9 +76,9 @@ public abstract class EngineTest
 
     protected static void Tap(Vector2 position)
     {
-        Host.SetTouches(new Touch { position = position, phase = TouchPhase.Began });
+        Host.SetTouches(Touch(position, TouchPhase.Began));
         Host.Frame();
-        Host.SetTouches(new Touch { position = position, phase = TouchPhase.Ended });
+        Host.SetTouches(Touch(position, TouchPhase.Ended));
         Host.Frame();
     }
 

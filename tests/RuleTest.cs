@@ -8,13 +8,6 @@ using UnityEngine.Video;
 /// <summary>Data rules and UI pieces, on objects built as a scene would.</summary>
 public class RuleTest : EngineTest
 {
-    static Sprite NamedSprite(string name)
-    {
-        var sprite = Sprite.Create(new Texture2D(40, 20), new Rect(0, 0, 40, 20), new Vector2(0.5f, 0.5f));
-        sprite.name = name;
-        return sprite;
-    }
-
     static T Make<T>(string name = "") where T : ScriptableObject
     {
         var asset = ScriptableObject.CreateInstance<T>();
@@ -43,7 +36,7 @@ public class RuleTest : EngineTest
     public void POIElementsAreAddedInsertedRemovedAndDescribed()
     {
         var poi = Make<ModelPOI>();
-        var photo = NamedSprite("photo");
+        var photo = AppScene.Blank("photo", 40, 20);
         poi.addText("second");
         poi.addImage(photo);
         poi.addVideo(new VideoClip("film", 640, 360, 5), photo);
@@ -206,8 +199,8 @@ public class RuleTest : EngineTest
     public void PagerCentresADotAPageAndReportsTheDotClicked()
     {
         var pager = new GameObject("Pager").AddComponent<UIPager>();
-        pager.UnselectedSprite = NamedSprite("dot");
-        pager.SelectedSprite = NamedSprite("current");
+        pager.UnselectedSprite = AppScene.Blank("dot", 40, 20);
+        pager.SelectedSprite = AppScene.Blank("current", 40, 20);
         pager.SelectedPage = 1;
         var pages = new List<int>();
         pager.OnSelectPage.AddListener(pages.Add);
