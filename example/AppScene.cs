@@ -141,6 +141,7 @@ public class AppScene
 
         var loadingCanvas = Canvas("LoadingCanvas");
         loadingCanvas.gameObject.AddComponent<Animator>();
+        loadingCanvas.gameObject.AddComponent<LoadingCanvasAnimation>();
         Label("Chargement", loadingCanvas.transform, new Vector2(0.5f, 0.5f), Vector2.zero, "Chargement...");
         sceneLoader = new GameObject("SceneLoader").AddComponent<SceneLoader>();
         sceneLoader.loadingCanvas = loadingCanvas;

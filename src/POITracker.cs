@@ -58,15 +58,16 @@ public class POITracker : MonoBehaviour
                 poiButtons[poi] = button;
                 button.onClick.AddListener(() =>
                     {
-                        // Clearing all first means a click on the selected button deselects it and
-                        // then the toggle below selects it again.
+                        // The state is read before the others are cleared, so a click on the
+                        // selected button deselects it instead of selecting it again.
+                        ButtonSelector buttonSelector = poiButton.GetComponent<ButtonSelector>();
+                        bool wasSelected = buttonSelector && buttonSelector.State == SelectionState.Selected;
                         if (!allowMultiselection)
                             DeselectAll();
 
-                        ButtonSelector buttonSelector = poiButton.GetComponent<ButtonSelector>();
                         if (buttonSelector)
                         {
-                            if (buttonSelector.State == SelectionState.Selected)
+                            if (wasSelected)
                                 buttonSelector.State = SelectionState.UnSelected;
                             else
                                 buttonSelector.State = SelectionState.Selected;

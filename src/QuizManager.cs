@@ -130,6 +130,12 @@ public class QuizManager : MonoBehaviour
 
     public void Stop()
     {
+        // Ends the wait after an answer's feedback and does its hiding, so no question of the
+        // stopped quiz comes back.
+        StopAllCoroutines();
+        HUD.Feedback.Hide();
+        HUD.ValidateChoicesButton.gameObject.SetActive(false);
+        HUD.QuestionView.Hide();
         HUD.ChangeSimulationState(SimulationState.Idle);
         HUD.PoiDisplay.Hide();
         POITracker.StopTrackingPOI();

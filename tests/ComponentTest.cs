@@ -17,15 +17,6 @@ public class ComponentTest : EngineTest
 
     static float Yaw(Component c) { var f = c.transform.forward; return Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg; }
 
-    static void Drag(Vector2 at, float dx)
-    {
-        foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended })
-        {
-            Host.SetTouches(Touch(at, phase, new Vector2(dx, 0)));
-            Host.Frame();
-        }
-    }
-
     static void Pinch(TouchPhase phase, float gap)
     {
         Host.SetTouches(Touch(new Vector2(540 - gap / 2, 960), phase), Touch(new Vector2(540 + gap / 2, 960), phase, finger: 1));

@@ -19,6 +19,9 @@ public abstract class EngineTest
     public void StartEngine()
     {
         Host.Reset();
+        Logs.Clear();
+        errors.Clear();
+        expectedErrors.Clear();
         PlayerPrefs.DeleteAll();
         Screen.SetResolution(1080, 1920, true);
         Host.touchSupported = true;
@@ -80,6 +83,15 @@ public abstract class EngineTest
         Host.Frame();
         Host.SetTouches(Touch(position, TouchPhase.Ended));
         Host.Frame();
+    }
+
+    protected static void Drag(Vector2 at, float dx)
+    {
+        foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended })
+        {
+            Host.SetTouches(Touch(at, phase, new Vector2(dx, 0)));
+            Host.Frame();
+        }
     }
 
     protected static Touch Touch(Vector2 position, TouchPhase phase, Vector2 delta = default(Vector2), int finger = 0)

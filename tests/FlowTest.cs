@@ -148,6 +148,29 @@ public class FlowTest : EngineTest
     }
 
     [Test]
+    public void BackDuringTheFeedbackEndsTheQuiz()
+    {
+        var scene = PickModel(0);
+        StartQuiz(scene);
+        Pick(scene, 0, 1);
+        Click(scene.backButton);
+        Host.Run(1.5f);
+        Assert.That(scene.quizManager.HasAnswers || scene.poiTracker.IsTracking || scene.hud.Feedback.gameObject.activeSelf, Is.False);
+        Assert.That(scene.hud.QuestionView.QuestionLabel.text, Is.Empty);
+    }
+
+    [Test]
+    public void ASecondTapOnTheChosenAnswerIsNoSecondAnswer()
+    {
+        var scene = PickModel(0);
+        StartQuiz(scene);
+        Pick(scene, 0, 0, 0);
+        Host.Run(1.5f);
+        Pick(scene, 1, 0, 1);
+        Assert.That(scene.hud.Feedback.TargetText.text, Is.EqualTo("BONNE RÉPONSE !"));
+    }
+
+    [Test]
     public void QuizGivesFeedbackWithinMaxTriesAndTheScore()
     {
         var scene = PickModel(0);
@@ -264,15 +287,26 @@ public class FlowTest : EngineTest
     public void RestartLoadsTheSceneAgainBehindTheLoadingCanvas()
     {
         var scene = PickModel(0);
-        var loading = scene.sceneLoader.loadingCanvas.GetComponent<Animator>();
+        var loading = scene.sceneLoader.loadingCanvas;
+        Assert.That(loading.enabled, Is.False);
         Click(scene.restartButton);
-        Host.Frame();
-        Assert.That(loading.GetBool("Visible"), Is.True);
+        Host.Run(0.1f);
+        Assert.That(loading.GetComponent<Animator>().GetBool("Visible") && loading.enabled);
         Host.Run(0.3f);
         Assert.That(AppScene.Current, Is.Not.SameAs(scene));
         Assert.That(scene.hud == null && scene.instanciator.currentGameObject == null);
         Assert.That(AppScene.Current.arScene.activeSelf, Is.False);
-        Assert.That(AppScene.Current.sceneLoader.loadingCanvas.GetComponent<Animator>().GetBool("Visible"), Is.False);
+        Assert.That(AppScene.Current.sceneLoader.loadingCanvas.enabled, Is.False);
+    }
+
+    [Test]
+    public void DragOnThePlacedModelTurnsIt()
+    {
+        var scene = PickModel(0);
+        var model = scene.instanciator.currentGameObject.transform;
+        var before = model.localRotation;
+        Drag(ScreenPoint(model.gameObject), 200);
+        Assert.That(Mathf.Abs(Quaternion.Dot(model.localRotation, before)), Is.LessThan(0.99), "turned by the Rotator");
     }
 
     [Test]
