@@ -139,9 +139,9 @@ public class POITracker : MonoBehaviour
             GameObject objectPOI = associator.GameObject;
 
             // z is the distance in front of the camera; points behind it get a negative z, and the
-            // button is hidden.
+            // button is hidden, as it is for an inactive point.
             Vector3 screenPos = c.WorldToScreenPoint(objectPOI.transform.position);
-            bool isVisible = (screenPos.z > 0);
+            bool isVisible = (screenPos.z > 0 && objectPOI.activeSelf);
             poiButton.gameObject.SetActive(isVisible);
             if (objectPOI.activeSelf)
             {

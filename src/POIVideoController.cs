@@ -50,9 +50,9 @@ public class POIVideoController : MonoBehaviour
 
 
         image.texture = videoPlayer.texture;
-        // Height over width, for example 1080 over 1920 is 0.5625, so a 800 wide container gives a
-        // 450 high image.
-        float ratio = (float)video.height / (float)video.width;
+        // Height over width of the prepared frames, so a source the player already had works too:
+        // for example 1080 over 1920 is 0.5625, so a 800 wide container gives a 450 high image.
+        float ratio = (float)videoPlayer.texture.height / (float)videoPlayer.texture.width;
         image.rectTransform.sizeDelta = new Vector2(Mathf.Abs(videoContainer.rect.width), Mathf.Abs(videoContainer.rect.width) * ratio);
         image.color = Color.white;
 

@@ -30,11 +30,16 @@ public class QuizManager : MonoBehaviour
     public int maxTries = 2;
 
     /// <summary>
-    /// Holds only validated answers, one entry per question; Add throws if a question is validated
-    /// twice, so each question must be recorded at most once per run.
+    /// Holds only validated answers, one entry per question; a question validated again keeps its
+    /// latest answers.
     /// </summary>
     private Dictionary<Question, List<Answer>> userAnswers = new Dictionary<Question, List<Answer>>();
     private List<Answer> currentAnswers = new List<Answer>();
+
+    /// <summary>
+    /// Set while an answer's feedback is shown, so taps then are no new answer.
+    /// </summary>
+    private bool showingFeedback;
 
     private SimulationState state;
 
@@ -142,6 +147,7 @@ public class QuizManager : MonoBehaviour
 
         questionIndex = 0;
         tries = 1;
+        showingFeedback = false;
         userAnswers = new Dictionary<Question, List<Answer>>();
         currentAnswers = new List<Answer>();
     }
@@ -187,7 +193,7 @@ public class QuizManager : MonoBehaviour
                 POITracker.TrackPOIs(associators, isMultipleChoice, delegate (ModelPOI poi, bool selected)
                 {
                     Answer answer = question.AnswerForPOI(poi);
-                    if (answer != null)
+                    if (answer != null && !showingFeedback)
                     {
                         if (selected)
                         {
@@ -330,12 +336,12 @@ public class QuizManager : MonoBehaviour
             // The answer is stored only when final: correct, or wrong on the last allowed try.
             // Example with maxTries = 2: try 1 wrong shows LastTry, try 2 wrong shows Wrong and is
             // stored.
-            userAnswers.Add(question, currentAnswers);
+            userAnswers[question] = currentAnswers;
             HUD.Feedback.Show(AnswerFeedback.Feedback.Correct);
         }
         else if (tries >= maxTries)
         {
-            userAnswers.Add(question, currentAnswers);
+            userAnswers[question] = currentAnswers;
             HUD.Feedback.Show(AnswerFeedback.Feedback.Wrong);
         }
         else if (tries == maxTries - 1)
@@ -369,7 +375,7 @@ public class QuizManager : MonoBehaviour
 
         void waitedBeforeChangingQuestion()
         {
-
+            showingFeedback = false;
             HUD.Feedback.Hide();
             POITracker.StopTrackingPOI();
             HUD.ValidateChoicesButton.gameObject.SetActive(false);
@@ -396,6 +402,7 @@ public class QuizManager : MonoBehaviour
 
         // Waits one unscaled second so the feedback and marker colours are seen before the
         // question changes.
+        showingFeedback = true;
         WaitFor(1f, waitedBeforeChangingQuestion);
     }
 

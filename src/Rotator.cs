@@ -94,8 +94,9 @@ public class Rotator : MonoBehaviour
             }
             else if (Input.GetMouseButtonUp(0))
             {
-                if (isOverGameObject()) return;
+                // A release over UI still ends the drag; only the coasting is skipped.
                 this.mouseDragging = false;
+                if (isOverGameObject()) return;
 
                 // Mouse axis values are scaled by Rad2Deg so they land near the size of touch
                 // deltas in pixels.

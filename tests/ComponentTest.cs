@@ -76,12 +76,22 @@ public class ComponentTest : EngineTest
     {
         Host.touchSupported = false;
         var rotator = WorldRotator();
-        foreach (var (x, pressed) in new[] { (500f, false), (500f, true), (520f, true), (520f, false), (600f, false) })
+        void Mouse(float y, params (float, bool)[] moves)
         {
-            Host.SetMouse(new Vector2(x, 500), pressed);
-            Host.Frame();
+            foreach (var (x, pressed) in moves)
+            {
+                Host.SetMouse(new Vector2(x, y), pressed);
+                Host.Frame();
+            }
         }
+        Mouse(500, (500f, false), (500f, true), (520f, true), (520f, false), (600f, false));
         Assert.That(Yaw(rotator), Is.EqualTo(-11.459).Within(1e-3));
+
+        // Released over UI, the drag ends all the same.
+        Add<EventSystem>("EventSystem");
+        Add<Image>("Button", Add<Canvas>("HUD").transform);
+        Mouse(960, (400f, true), (440f, true), (540f, false), (600f, false));
+        Assert.That(Yaw(rotator), Is.EqualTo(-34.377).Within(1e-3));
     }
 
     [Test]

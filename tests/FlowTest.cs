@@ -171,6 +171,31 @@ public class FlowTest : EngineTest
     }
 
     [Test]
+    public void ATapDuringTheFeedbackIsNoNewAnswer()
+    {
+        var scene = PickModel(0);
+        StartQuiz(scene);
+        Pick(scene, 0, 1);
+        Pick(scene, 0, 0);
+        Assert.That(scene.hud.Feedback.TargetText.text, Does.EndWith("DERNIER ESSAI"));
+        Host.Run(1.5f);
+        Assert.That(scene.hud.QuestionView.QuestionLabel.text, Does.StartWith("Question 1/2"));
+    }
+
+    [Test]
+    public void AQuestionAnsweredAgainIsValidatedAgain()
+    {
+        var scene = PickModel(0);
+        StartQuiz(scene);
+        Pick(scene, 0, 0);
+        Host.Run(1.5f);
+        scene.quizManager.PreviousQuestion();
+        Host.Run(0.5f);
+        Pick(scene, 0, 0);
+        Assert.That(scene.hud.Feedback.TargetText.text, Is.EqualTo("BONNE RÉPONSE !"));
+    }
+
+    [Test]
     public void QuizGivesFeedbackWithinMaxTriesAndTheScore()
     {
         var scene = PickModel(0);
@@ -271,8 +296,9 @@ public class FlowTest : EngineTest
         Host.Run(3);
         Assert.That(video.videoContainer.gameObject.activeSelf, Is.False);
 
-        video.PlayVideo(video.videoPlayer.clip);
+        video.PlayVideo(null);
         Host.Run(0.5f);
+        Assert.That(video.videoPlayer.isPlaying);
         Click(scene.stopVideoButton);
         Assert.That(video.videoContainer.gameObject.activeSelf || video.videoPlayer.isPlaying, Is.False);
 
