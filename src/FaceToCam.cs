@@ -11,7 +11,7 @@ public class FaceToCam : MonoBehaviour
     {
         if (relativeToCamera == null)
         {
-            relativeToCamera = (Camera.main);
+            relativeToCamera = Camera.main;
         }
     }
 

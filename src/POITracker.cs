@@ -148,7 +148,7 @@ public class POITracker : MonoBehaviour
                 // Dropping z keeps the pixel position; this assumes the parent's local origin
                 // lines up with the screen's bottom-left.
                 Vector2 p = screenPos;
-                poiButton.GetComponent<RectTransform>().localPosition = (Vector2)(p + ButtonOffset) + associator.offset;
+                poiButton.GetComponent<RectTransform>().localPosition = p + ButtonOffset + associator.offset;
 
                 if (associators[i].hideable)
                 {
