@@ -24,10 +24,10 @@ public class UIPositionInterpolater : MonoBehaviour {
     /// </summary>
     public void Move(PositionName toState, bool animated, OnAnimationFinished finished)
     {
-        var properties = from PositionState state in this.states where state.name == toState select state;
-        if(properties.Count() > 0)
+        var matchingStates = from state in this.states where state.name == toState select state;
+        if(matchingStates.Count() > 0)
         {
-            move(properties.First().properties, animated, finished);
+            move(matchingStates.First().properties, animated, finished);
         }
     }
 
